@@ -28,6 +28,7 @@ public class LocalSettingTests
             Assert.True(File.Exists(Path.Combine(Application.dataPath, "localSetting.xml")));
             Assert.Equal(3437, setting.WindowRectangle.Width);
             Assert.Equal(10f, setting.DragRange_One);
+            Assert.Equal("tcp://203.0.113.10:1883", setting.MqttServer);
 
             setting.DragRange_One = 25f;
             setting.Save();

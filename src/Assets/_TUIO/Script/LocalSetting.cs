@@ -56,6 +56,16 @@ public class LocalSetting
     /// </summary>
     public float DragRange_Three = 10f;
 
+    /// <summary>
+    /// MQTT伺服器位址
+    /// </summary>
+    public string MqttServer = "tcp://203.0.113.10:1883";
+
+    /// <summary>
+    /// Web Service 網址
+    /// </summary>
+    public string WebServiceUrl = "http://203.0.113.20:8288/dice/newstart";
+
     [Serializable]
     public class Rectangle
     {

@@ -24,7 +24,7 @@ public class MqttHelper : MonoBehaviour
     void Start()
     {
         instance = this;
-        _client = MqttLib.MqttClientFactory.CreateClient("tcp://203.0.113.10:1883", Guid.NewGuid().ToString(), "YOUR_MQTT_USER", "YOUR_MQTT_PASSWORD",null);
+        _client = MqttLib.MqttClientFactory.CreateClient(LocalSetting.Default.MqttServer, Guid.NewGuid().ToString(), "YOUR_MQTT_USER", "YOUR_MQTT_PASSWORD",null);
         _client.Connected += _client_Connected;
         _client.ConnectionLost += _client_ConnectionLost;
         _client.PublishArrived += _client_PublishArrived;

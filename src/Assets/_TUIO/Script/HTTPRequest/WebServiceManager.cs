@@ -15,7 +15,7 @@ public class WebServiceManager : MonoBehaviour
     public ClassData list;        //資料結構實體
     public void GetPlayerInfo()
     {
-        HTTPRequest request = new HTTPRequest(new System.Uri("http://203.0.113.20:8288/dice/newstart"), HTTPMethods.Get, OnGetRandomInfo);
+        HTTPRequest request = new HTTPRequest(new System.Uri(LocalSetting.Default.WebServiceUrl), HTTPMethods.Get, OnGetRandomInfo);
         request.Send();
     }
 
