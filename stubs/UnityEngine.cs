@@ -200,7 +200,7 @@ namespace UnityEngine
         {
             load = url.StartsWith("http://") || url.StartsWith("https://")
                 ? Engine.http.GetByteArrayAsync(url)
-                : File.ReadAllBytesAsync(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
+                : Task.Run(() => File.ReadAllBytes(url.StartsWith("file://") ? new Uri(url).LocalPath : url));
         }
 
         public bool isDone { get { return load.IsCompleted; } }

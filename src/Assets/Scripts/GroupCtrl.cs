@@ -704,6 +704,8 @@ public class GroupCtrl : MonoBehaviour {
     public void DestroyAll()
     {
         Loading_Obj.SetActive(true);
+        OneMod_Obj.SetActive(true);
+        ThreeMod_Obj.SetActive(true);
         for (int i = 0; i < 3; i++)
         {
             for (int j = 0; j < mainButtonGroup[i]._button.Count; j++)
