@@ -55,6 +55,7 @@ public class WebServiceManager : MonoBehaviour
 
         Json_String = www.text;
         list = JsonConvert.DeserializeObject<ClassData>(Json_String);
+        MqttHelper.instance.list = list;
         yield return list;
         GroupCtrl.instance.Startinitialization();
         yield return new WaitForSeconds(0.1f);
