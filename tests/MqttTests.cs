@@ -13,6 +13,7 @@ public class MqttTests : WallTest
         Assert.DoesNotContain(" Loading", Show());
         Assert.Contains("MainTitle_Three \"Science\"", Show());
         Assert.Equal("Science", wall.MainTitle_One.text);
+        Assert.Contains("MainTitleBG size (218, 0)", Show());
         Assert.Equal(2, wall.MainButton_One.Count);
         Assert.Equal(6, Count("MainButton(Clone)"));
         Assert.Contains("image TextImage_Click", Line("MainButton(Clone)", 0));
@@ -57,7 +58,7 @@ public class MqttTests : WallTest
     {
         int subscribed = broker.Subscriptions;
         broker.Stop();
-        Frames(() => true, 0.5);
+        Run(0.5);
         broker.Start();
         Frames(() => broker.Subscriptions == subscribed + 2);
         MqttHelper.instance.Publish("braranor/wall/class/control", "{\"mode\":\"0\"}");

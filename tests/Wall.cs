@@ -124,6 +124,12 @@ public abstract class WallTest
         Assert.True(until(), "not reached in " + seconds + " s");
     }
 
+    protected static void Run(double seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        Frames(() => clock.Elapsed.TotalSeconds >= seconds);
+    }
+
     protected void Load(string title)
     {
         MqttHelper.instance.Publish("braranor/wall/class/open", broker.Json(title));
