@@ -136,7 +136,13 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 
-        internal virtual Component Copy() { return (Component)MemberwiseClone(); }
+        // As Unity does: a new instance with the public (serialized) fields copied.
+        internal virtual Component Copy()
+        {
+            Component copy = (Component)Activator.CreateInstance(GetType());
+            foreach (FieldInfo field in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) field.SetValue(copy, field.GetValue(this));
+            return copy;
+        }
     }
 
     public class Transform : Component
@@ -204,7 +210,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return load.IsCompleted; } }
-        public string error { get { return load.IsFaulted ? load.Exception.InnerException.Message : null; } }
         byte[] bytes { get { return load.IsCompletedSuccessfully ? load.Result : new byte[0]; } }
         public string text { get { return new StreamReader(new MemoryStream(bytes), Encoding.UTF8).ReadToEnd(); } }
         public Texture2D texture { get { return Texture2D.Read(bytes); } }
