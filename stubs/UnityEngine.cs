@@ -21,7 +21,6 @@ namespace UnityEngine
         static int nextId;
         readonly int id = Interlocked.Increment(ref nextId);
         string objectName = "";
-        internal bool destroyed;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
         public int GetInstanceID() { return id; }
@@ -117,9 +116,8 @@ namespace UnityEngine
 
         internal void Remove()
         {
-            destroyed = true;
             all.Remove(this);
-            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>()) Engine.behaviours.Remove(b);
+            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>()) Engine.Remove(b);
             foreach (Transform child in transform.children) child.gameObject.Remove();
         }
     }
@@ -313,7 +311,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal static readonly HttpClient http = new HttpClient();
-        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> starting = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -327,6 +325,12 @@ namespace UnityEngine
             starting.Add(b);
         }
 
+        internal static void Remove(MonoBehaviour b)
+        {
+            behaviours.Remove(b);
+            starting.Remove(b);
+        }
+
         public static void Frame()
         {
             OnMainThread(() =>
@@ -335,7 +339,7 @@ namespace UnityEngine
                 Time.deltaTime = now - Time.time;
                 Time.time = now;
                 while (context.posted.TryDequeue(out Action posted)) Guard(posted);
-                MonoBehaviour[] woken = starting.Where(b => b.gameObject.activeInHierarchy && behaviours.Contains(b)).ToArray();
+                MonoBehaviour[] woken = starting.Where(b => b.gameObject.activeInHierarchy).ToArray();
                 starting.RemoveAll(woken.Contains);
                 foreach (MonoBehaviour b in woken) { Send(b, "Awake"); Send(b, "OnEnable"); }
                 foreach (MonoBehaviour b in woken) Send(b, "Start");
@@ -354,7 +358,6 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in behaviours.ToArray()) Send(b, "OnDisable");
             });
             foreach (GameObject g in GameObject.all.ToArray()) g.Remove();
-            starting.Clear();
             coroutines.Clear();
         }
 

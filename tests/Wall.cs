@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -133,6 +134,11 @@ public abstract class WallTest
     protected void Load(string title)
     {
         MqttHelper.instance.Publish("braranor/wall/class/open", broker.Json(title));
+        Loaded(title);
+    }
+
+    protected void Loaded(string title)
+    {
         Frames(() => wall.MainTitle_Three.text == title && !wall.Loading_Obj.activeSelf);
     }
 
@@ -141,15 +147,20 @@ public abstract class WallTest
         return Program.Command("show");
     }
 
-    // The line of the nth visible object with that name.
+    // The lines of the visible objects with that name.
+    static IEnumerable<string> Lines(string name)
+    {
+        return Show().Split('\n').Where(line => line.Trim().Split(' ').ElementAtOrDefault(1) == name);
+    }
+
     protected static string Line(string name, int nth = 0)
     {
-        return Show().Split('\n').Where(line => line.Trim().Split(' ').ElementAtOrDefault(1) == name).ElementAt(nth);
+        return Lines(name).ElementAt(nth);
     }
 
     protected static int Count(string name)
     {
-        return Show().Split('\n').Count(line => line.Trim().Split(' ').ElementAtOrDefault(1) == name);
+        return Lines(name).Count();
     }
 
     protected static void Click(string name, int nth = 0)

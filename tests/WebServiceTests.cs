@@ -14,7 +14,7 @@ public class WebServiceTests : WallTest
 
     void Loaded()
     {
-        Frames(() => wall.MainTitle_Three.text == "From file" && !wall.Loading_Obj.activeSelf);
+        Loaded("From file");
         Assert.Equal(9, Count("MovieImage(Clone)"));
     }
 
