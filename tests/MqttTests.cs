@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +29,7 @@ public class MqttTests : WallTest
         Assert.Equal(12, Count("MediaPlayer(Clone)"));
         Assert.EndsWith("page.html", wall._avproClass[1].avproGroup[1]._media[0].m_VideoPath);
         Assert.DoesNotContain(" OneMod", Show());
+        Assert.DoesNotContain("New Game Object", Show());
     }
 
     [Fact]
@@ -40,6 +42,13 @@ public class MqttTests : WallTest
         Assert.Equal(2, wall.MainButton_One.Count);
         Assert.Equal(3, Count("MovieImage_One(Clone)"));
         Assert.Equal(12, Count("MediaPlayer(Clone)"));
+
+        // Another shape: "Pages" alone, whose one tile is no column to lay out.
+        Click("ChangeMod");
+        MqttHelper.instance.Publish("braranor/wall/class/open", Regex.Replace(broker.Json("Geography"), "\\{'Main':'Videos'.*?\\]\\},", ""));
+        Loaded("Geography");
+        Click("MainButton(Clone)");
+        Assert.DoesNotContain(" at ", Line("MovieImage(Clone)"));
     }
 
     [Fact]

@@ -747,5 +747,9 @@ public class GroupCtrl : MonoBehaviour {
         _avproClass[0].avproGroup.Clear();
         _avproClass[1].avproGroup.Clear();
         _avproClass[2].avproGroup.Clear();
+        movieVidoe[0].MovieVidoe.Clear();
+        movieVidoe[1].MovieVidoe.Clear();
+        movieVidoe[2].MovieVidoe.Clear();
+        video_Class.Clear();
     }
 }

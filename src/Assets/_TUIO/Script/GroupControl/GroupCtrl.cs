@@ -104,6 +104,6 @@ public class Video_Class
 [System.Serializable]
 public class MoviePos_One_Ctrl
 {
-    public GameObject MainButton_One = new GameObject();
+    public GameObject MainButton_One;
     public List<RectTransform> Video_One = new List<RectTransform>();
 }
