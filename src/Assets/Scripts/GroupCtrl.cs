@@ -496,13 +496,13 @@ public class GroupCtrl : MonoBehaviour {
             ImageInfo imageInfo = EventSystem.current.currentSelectedGameObject.GetComponentInParent<ImageInfo>();
             mainMovie._mediaPlayer = _avproClass[Num].avproGroup[imageInfo.m]._media[imageInfo.i];
             PlayPage.GetComponent<Image>().sprite = PlayerPageBGImage_One[imageInfo.s];
-            string NameArrage = D_Info.J_Info[imageInfo.m].M_Class[imageInfo.i].title;
-            MovieTitle_One.text = NameArrage.Replace("_", "");
+            string title = D_Info.J_Info[imageInfo.m].M_Class[imageInfo.i].title;
+            MovieTitle_One.text = title.Replace("_", "");
             movieBar_Ctrl_One.PlayingPlayer = mainMovie._mediaPlayer;
             PlayPage.SetActive(true);
-            string AA = mainMovie._mediaPlayer.m_VideoPath;
-            AA = AA.Substring(AA.Length - 3, 3).ToLower();
-            if (AA == "mp4" || AA == "mov" || AA == "avi")
+            string extension = mainMovie._mediaPlayer.m_VideoPath;
+            extension = extension.Substring(extension.Length - 3, 3).ToLower();
+            if (extension == "mp4" || extension == "mov" || extension == "avi")
             {
                 Pause_Btn.SetActive(true);
                 Play_Btn.SetActive(true);
@@ -519,22 +519,20 @@ public class GroupCtrl : MonoBehaviour {
                 SliderBar_Obj.SetActive(false);
             }
 
-            int AAA = 0;
-            int BBB = 0;
-            AAA = mainMovie._mediaPlayer.Info.GetVideoWidth();
-            BBB = mainMovie._mediaPlayer.Info.GetVideoHeight();
-            if (((float)AAA * 1.0f) / ((float)BBB * 1.0f) < 0.621f)
+            int videoWidth = mainMovie._mediaPlayer.Info.GetVideoWidth();
+            int videoHeight = mainMovie._mediaPlayer.Info.GetVideoHeight();
+            if ((float)videoWidth / videoHeight < 0.621f)
             {
-                 float Wid = 1142.0f / (float)AAA * BBB;
-                 Pause_Btn_Video.GetComponent<RectTransform>().sizeDelta = new Vector2(1142, Wid);
-                 Play_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(1142, Wid);
+                float height = 1142.0f / videoWidth * videoHeight;
+                Pause_Btn_Video.GetComponent<RectTransform>().sizeDelta = new Vector2(1142, height);
+                Play_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(1142, height);
             }
             else
             {
-                float VV = 710.0f / (float)BBB;
-                float WW = (float)AAA * VV;
-                Pause_Btn_Video.GetComponent<RectTransform>().sizeDelta = new Vector2(WW, 710);
-                Play_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(WW, 710);
+                float scale = 710.0f / videoHeight;
+                float width = videoWidth * scale;
+                Pause_Btn_Video.GetComponent<RectTransform>().sizeDelta = new Vector2(width, 710);
+                Play_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(width, 710);
             }
         }
         else
@@ -542,13 +540,13 @@ public class GroupCtrl : MonoBehaviour {
             ImageInfo imageInfo = EventSystem.current.currentSelectedGameObject.GetComponentInParent<ImageInfo>();
             groupInfo[Num].mainPlayer._mediaPlayer = _avproClass[Num].avproGroup[imageInfo.m]._media[imageInfo.i];
             groupInfo[Num].PlayPage.GetComponent<Image>().sprite = PlayerPageBGImage[imageInfo.s];
-            string NameArrage = D_Info.J_Info[imageInfo.m].M_Class[imageInfo.i].title;
-            groupInfo[Num].PlayMovieName.text = NameArrage.Replace("_", "");
+            string title = D_Info.J_Info[imageInfo.m].M_Class[imageInfo.i].title;
+            groupInfo[Num].PlayMovieName.text = title.Replace("_", "");
             movieBar_Ctrl[Num].PlayingPlayer = groupInfo[Num].mainPlayer._mediaPlayer;
             groupInfo[Num].PlayPage.SetActive(true);
-            string AA = groupInfo[Num].mainPlayer._mediaPlayer.m_VideoPath;
-            AA = AA.Substring(AA.Length - 3, 3).ToLower();
-            if (AA == "mp4" || AA == "mov" || AA == "avi")
+            string extension = groupInfo[Num].mainPlayer._mediaPlayer.m_VideoPath;
+            extension = extension.Substring(extension.Length - 3, 3).ToLower();
+            if (extension == "mp4" || extension == "mov" || extension == "avi")
             {
                 groupInfo[Num].Pause_Btn.SetActive(true);
                 groupInfo[Num].Player_Btn.SetActive(true);
@@ -565,22 +563,20 @@ public class GroupCtrl : MonoBehaviour {
                 groupInfo[Num].SilderBar_Obj.SetActive(false);
             }
 
-            int AAA = 0;
-            int BBB = 0;
-            AAA = groupInfo[Num].mainPlayer._mediaPlayer.Info.GetVideoWidth();
-            BBB = groupInfo[Num].mainPlayer._mediaPlayer.Info.GetVideoHeight();
-            if (((float)AAA * 1f) / ((float)BBB * 1f) < 0.6055f)
+            int videoWidth = groupInfo[Num].mainPlayer._mediaPlayer.Info.GetVideoWidth();
+            int videoHeight = groupInfo[Num].mainPlayer._mediaPlayer.Info.GetVideoHeight();
+            if ((float)videoWidth / videoHeight < 0.6055f)
             {
-                float Wid = 900.0f / (float)AAA * BBB;
-                PauseVideo_Btn[Num].GetComponent<RectTransform>().sizeDelta = new Vector2(900, Wid);
-                groupInfo[Num].Player_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(900, Wid);
+                float height = 900.0f / videoWidth * videoHeight;
+                PauseVideo_Btn[Num].GetComponent<RectTransform>().sizeDelta = new Vector2(900, height);
+                groupInfo[Num].Player_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(900, height);
             }
             else
             {
-                float VV = 545.0f / (float)BBB;
-                float WW = (float)AAA * VV;
-                PauseVideo_Btn[Num].GetComponent<RectTransform>().sizeDelta = new Vector2(WW, 545);
-                groupInfo[Num].Player_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(WW, 545);
+                float scale = 545.0f / videoHeight;
+                float width = videoWidth * scale;
+                PauseVideo_Btn[Num].GetComponent<RectTransform>().sizeDelta = new Vector2(width, 545);
+                groupInfo[Num].Player_Btn.GetComponent<RectTransform>().sizeDelta = new Vector2(width, 545);
             }
         }
     }
@@ -688,16 +684,16 @@ public class GroupCtrl : MonoBehaviour {
 
     public void NoVoice(DisplayUGUI video)      //檢查音量圖片給予執行靜音或解除
     {
-        Image TT = EventSystem.current.currentSelectedGameObject.GetComponent<Image>();
-        if (TT.sprite == this.VoiceOn)
+        Image voiceImage = EventSystem.current.currentSelectedGameObject.GetComponent<Image>();
+        if (voiceImage.sprite == VoiceOn)
         {
             video._mediaPlayer.Control.SetVolume(0f);
-            TT.sprite = VoiceOff;
+            voiceImage.sprite = VoiceOff;
         }
         else
         {
             video._mediaPlayer.Control.SetVolume(1f);
-            TT.sprite = VoiceOn;
+            voiceImage.sprite = VoiceOn;
         }
     }
 
