@@ -100,35 +100,35 @@ public class GroupCtrl : MonoBehaviour {
             DestroyAll();
             yield return new WaitForEndOfFrame();
             int Main_C = 0;
-            MqttHelper WS = MqttHelper.instance;
+            MqttHelper mqtt = MqttHelper.instance;
             D_Info = new DataInfo();
-            D_Info.J_Info = new JsonInfo[WS.list.Datas.Count];
+            D_Info.J_Info = new JsonInfo[mqtt.list.Datas.Count];
             for (int i = 0; i < 3; i++)
             {
-                for (var j = 0; j < WS.list.Datas.Count; j++)
+                for (var j = 0; j < mqtt.list.Datas.Count; j++)
                 {
                     _avproClass[i].avproGroup.Add(new AvProGroup());
                 }
             }
             yield return new WaitForSeconds(0.1f);
-            for (var a = 0; a < WS.list.Datas.Count; a++)
+            for (var a = 0; a < mqtt.list.Datas.Count; a++)
             {
                 if (D_Info.J_Info[a] == null)
                 {
                     D_Info.J_Info[a] = new JsonInfo();
                 }
 
-                Main_C = WS.list.Datas[a].medias.Count;
-                D_Info.J_Info[a].Main = WS.list.Datas[a].Main;
+                Main_C = mqtt.list.Datas[a].medias.Count;
+                D_Info.J_Info[a].Main = mqtt.list.Datas[a].Main;
                 for (int j = 0; j < Main_C; j++)
                 {
                     D_Info.J_Info[a].M_Class.Add(new Movie_Class());
-                    D_Info.J_Info[a].M_Class[j].title = WS.list.Datas[a].medias[j].title;
-                    D_Info.J_Info[a].M_Class[j].ImagePath = WS.list.Datas[a].medias[j].thumbnail;
-                    D_Info.J_Info[a].M_Class[j].urlPath = WS.list.Datas[a].medias[j].url;
+                    D_Info.J_Info[a].M_Class[j].title = mqtt.list.Datas[a].medias[j].title;
+                    D_Info.J_Info[a].M_Class[j].ImagePath = mqtt.list.Datas[a].medias[j].thumbnail;
+                    D_Info.J_Info[a].M_Class[j].urlPath = mqtt.list.Datas[a].medias[j].url;
                 }                
             }
-            D_Info.Title = WS.list.Title;
+            D_Info.Title = mqtt.list.Title;
 
             yield return new WaitForSeconds(1f);
             StartCoroutine(LoadInfo());
@@ -139,12 +139,12 @@ public class GroupCtrl : MonoBehaviour {
         MainTitle_One.text = D_Info.Title;
         MainTitle_Three.text = D_Info.Title;
         int i = 0;
-        int Xx = 0, s = 0;
-        Texture2D texture2D = new Texture2D(0, 0);
+        int tilePos = 0, s = 0;
+        Texture2D texture2D;
         for (i = 0; i < D_Info.J_Info.Length; i++)
         {
             _MoviePos_One_Ctrl.Add(new MoviePos_One_Ctrl());
-            Xx = -910;
+            tilePos = -910;
             GameObject Main_Btn = Instantiate(MainButton_Pre, MainButtonGroup_Trans);
             GameObject Movie_Group = Instantiate(MovieGroup_Pre, MainMovieGroup_Trans);
             Movie_Group.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
@@ -174,8 +174,8 @@ public class GroupCtrl : MonoBehaviour {
                 child_Movie.GetComponent<Image>().sprite = MovieImage_LeftImage[s];
                 if (s <= 1) { s++; }
                 else { s = 0; }
-                Video_Image.GetComponent<RectTransform>().anchoredPosition = new Vector3(Xx, 2);
-                Xx += 910;
+                Video_Image.GetComponent<RectTransform>().anchoredPosition = new Vector3(tilePos, 2);
+                tilePos += 910;
                 if (D_Info.J_Info[i].M_Class[j].title.Length <= 12)
                 {
                     child_Movie.GetChild(1).GetComponent<Text>().text = D_Info.J_Info[i].M_Class[j].title;
@@ -186,7 +186,7 @@ public class GroupCtrl : MonoBehaviour {
                     child_Movie.GetChild(0).GetComponent<Text>().text = D_Info.J_Info[i].M_Class[j].title.Substring(12, D_Info.J_Info[i].M_Class[j].title.Length - 12);
                 }
                 WWW web_Image = new WWW(D_Info.J_Info[i].M_Class[j].ImagePath);
-                yield return web_Image = new WWW(D_Info.J_Info[i].M_Class[j].ImagePath);
+                yield return web_Image;
                 texture2D = web_Image.texture;
                 Sprite sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.8f, 0.8f), 100);
                 Video_Image.transform.GetChild(0).GetComponent<Image>().sprite = sprite;
@@ -217,11 +217,11 @@ public class GroupCtrl : MonoBehaviour {
                 mainButtonGroup[i2]._button[0].transform.GetComponentInChildren<Text>().color = TxtColor_Click;
                 innerText.fontSize = 34;
                 GameObject groupImage = Instantiate(MovieGroup_Pre, MovieGroup[i2]);
-                int numnum = 145 * (D_Info.J_Info[j].M_Class.Count-1);
-                groupImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, numnum);
+                int groupY = 145 * (D_Info.J_Info[j].M_Class.Count-1);
+                groupImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, groupY);
                 moviePos[i2].Group_pos.Add(groupImage.GetComponent<RectTransform>());
                 groupImage.SetActive(false);
-                Xx = 0;
+                tilePos = 0;
                 s = 0;
                 for (int o = 0; o < D_Info.J_Info[j].M_Class.Count; o++)
                 {
@@ -242,8 +242,8 @@ public class GroupCtrl : MonoBehaviour {
                     child_Movie.GetComponent<Image>().sprite = MovieImage_LeftImage[s];
                     if (s <= 1) { s++; }
                     else { s = 0; }
-                    Video_Image.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, Xx);
-                    Xx -= 290;
+                    Video_Image.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, tilePos);
+                    tilePos -= 290;
                     if (D_Info.J_Info[j].M_Class[o].title.Length <= 12)
                     {
                         child_Movie.GetChild(1).GetComponent<Text>().text = D_Info.J_Info[j].M_Class[o].title;
@@ -258,14 +258,13 @@ public class GroupCtrl : MonoBehaviour {
                     mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, D_Info.J_Info[j].M_Class[o].urlPath, false);
                     mediaPlayer.m_AutoOpen = true;
                     WWW web_Image = new WWW(D_Info.J_Info[j].M_Class[o].ImagePath);
-                    yield return web_Image = new WWW(D_Info.J_Info[j].M_Class[o].ImagePath);
+                    yield return web_Image;
                     texture2D = web_Image.texture;
                     Sprite sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.8f, 0.8f), 100);
                     Video_Image.transform.GetChild(0).GetComponent<Image>().sprite = sprite;
-                    int aa = i2;
-                    Video_Image.GetComponentInChildren<Button>().onClick.AddListener(() => ClickMovie(aa));
+                    Video_Image.GetComponentInChildren<Button>().onClick.AddListener(() => ClickMovie(_p));
                 }
-                SR_Snap[i2].panel = (RectTransform)moviePos[i2].Group_pos[0].GetComponent<RectTransform>();
+                SR_Snap[i2].panel = moviePos[i2].Group_pos[0].GetComponent<RectTransform>();
             }
             groupInfo[i2].mainPlayer._mediaPlayer = _avproClass[i2].avproGroup[0]._media[0];
             UDValue[i2] = D_Info.J_Info[0].M_Class.Count;
@@ -283,19 +282,19 @@ public class GroupCtrl : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
         for (i = 0; i < SR_Snap.Length; i++)
         {
-            List<Transform> tr1 = new List<Transform>();
+            List<Transform> tiles = new List<Transform>();
             Transform[] children = moviePos[i].Group_pos[0].GetComponentsInChildren<Transform>();
             for (int j = 0; j < children.Length; j++)
             {
                 if (children[j].name == "MovieImage(Clone)")
                 {
-                    tr1.Add(children[j]);
+                    tiles.Add(children[j]);
                 }
             }
-            if (tr1.Count >= 2)
+            if (tiles.Count >= 2)
             {
                 SR_Snap[i].IsThree = true;
-                SR_Snap[i].CreateObj(tr1);
+                SR_Snap[i].CreateObj(tiles);
                 _scrollRest[i].content = moviePos[i].Group_pos[0].GetComponent<RectTransform>();
                 SR_Snap[i].enabled = true;
             }
@@ -353,16 +352,16 @@ public class GroupCtrl : MonoBehaviour {
             moviePos[GroupNum].Group_pos[j].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         }
 
-        List<Transform> tr1 = new List<Transform>();
+        List<Transform> tiles = new List<Transform>();
         Transform[] children = moviePos[GroupNum].Group_pos[main].GetComponentsInChildren<Transform>();
-        int xx = 580;
+        int tileY = 580;
         for (int i = 0; i < children.Length; i++)
         {
             if (children[i].name == "MovieImage(Clone)")
             {
-                tr1.Add(children[i]);
-                children[i].gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, xx);
-                xx -= 290;
+                tiles.Add(children[i]);
+                children[i].gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, tileY);
+                tileY -= 290;
             }
         }
         SR_Snap[GroupNum].panel = moviePos[GroupNum].Group_pos[main].gameObject.GetComponent<RectTransform>();
@@ -371,13 +370,13 @@ public class GroupCtrl : MonoBehaviour {
         {
             SR_Snap[GroupNum].Y_up_limint = MovieGroup[GroupNum].sizeDelta.y / 2 - 225;
             SR_Snap[GroupNum].Y_down_limint = MovieGroup[GroupNum].sizeDelta.y / 2 * -1 + 225;
-            SR_Snap[GroupNum].CreateObj(tr1);
+            SR_Snap[GroupNum].CreateObj(tiles);
         }
         else
         {
             SR_Snap[GroupNum].Y_up_limint = MovieGroup[GroupNum].sizeDelta.y / 2 - 225;
             SR_Snap[GroupNum].Y_down_limint = MovieGroup[GroupNum].sizeDelta.y / 2 * -1 + 225;
-            SR_Snap[GroupNum].CreateObj(tr1);
+            SR_Snap[GroupNum].CreateObj(tiles);
         }
         SR_Snap[GroupNum].CanStart = true;
         SR_Snap[GroupNum].enabled = true;
