@@ -18,7 +18,6 @@ public class MqttHelper : MonoBehaviour
     private string data_Mode;
 
     public bool FirstLoadDone;
-    private string Json_String;
     public ClassData list;        //資料結構實體
     public Mode_Info list_Mode;        //控制模式結構實體
     void Start()
@@ -129,16 +128,14 @@ public class MqttHelper : MonoBehaviour
     private IEnumerator Deserializejson(string JsonValue)
     {
 
-        Json_String = JsonValue;
-        list = JsonConvert.DeserializeObject<ClassData>(Json_String);
+        list = JsonConvert.DeserializeObject<ClassData>(JsonValue);
         yield return new WaitForSeconds(0.1f);
         GroupCtrl.instance.Startinitialization();
     }
     private IEnumerator Deserializejson_Mode(string JsonValue)
     {
 
-        Json_String = JsonValue;
-        list_Mode = JsonConvert.DeserializeObject<Mode_Info>(Json_String);
+        list_Mode = JsonConvert.DeserializeObject<Mode_Info>(JsonValue);
         yield return new WaitForSeconds(0.1f);
     }
 }

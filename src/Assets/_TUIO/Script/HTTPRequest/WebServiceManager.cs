@@ -11,21 +11,19 @@ public class WebServiceManager : MonoBehaviour
     {
         instance = this;
     }
-    string Json_String;
     public ClassData list;        //資料結構實體
     public void GetPlayerInfo()
     {
-        HTTPRequest request = new HTTPRequest(new System.Uri(LocalSetting.Default.WebServiceUrl), HTTPMethods.Get, OnGetRandomInfo);
+        HTTPRequest request = new HTTPRequest(new System.Uri(LocalSetting.Default.WebServiceUrl), HTTPMethods.Get, OnGetPlayerInfo);
         request.Send();
     }
 
-    void OnGetRandomInfo(HTTPRequest originalRequest, HTTPResponse resp)
+    void OnGetPlayerInfo(HTTPRequest originalRequest, HTTPResponse resp)
     {
         switch (originalRequest.State)
         {
             case HTTPRequestStates.Finished:
-                string JsonString = resp.DataAsText;
-                StartCoroutine(Deserializejson(JsonString));
+                StartCoroutine(Deserializejson(resp.DataAsText));
                 break;
             case HTTPRequestStates.Error:
                 Debug.LogError("[Check] Request Finished with Error! " + (originalRequest.Exception != null ? (originalRequest.Exception.Message + "\n" + originalRequest.Exception.StackTrace) : "No Exception"));
@@ -53,8 +51,7 @@ public class WebServiceManager : MonoBehaviour
         WWW www = new WWW(Application.streamingAssetsPath + "/Video_Info.json");
         yield return www;
 
-        Json_String = www.text;
-        list = JsonConvert.DeserializeObject<ClassData>(Json_String);
+        list = JsonConvert.DeserializeObject<ClassData>(www.text);
         MqttHelper.instance.list = list;
         yield return list;
         GroupCtrl.instance.Startinitialization();
