@@ -408,17 +408,17 @@ public class GroupCtrl : MonoBehaviour {
         SR_Snap_X.enabled = true;
     }
 
-    public void MainButtonEvent(int Num,int a,int w)    //每個Group的選單按鈕觸發行為
+    public void MainButtonEvent(int Num,int main,int lastVideo)    //每個Group的選單按鈕觸發行為
     {
         if (IsOnMod)
         {
             SR_Snap_X.Num = Num;
             GroupNum_One = Num;
-            OneModCheck(Num, a);
+            OneModCheck(Num, main);
             if (_MoviePos_One_Ctrl[Num].Video_One.Count > 1)
             {
                 SR_Snap_X.IsThree = true;
-                Video_Set_One(Num, a);
+                Video_Set_One(Num, main);
             }
             else
             {
@@ -434,23 +434,23 @@ public class GroupCtrl : MonoBehaviour {
                 mainButtonGroup[Num]._button[i].GetComponentInChildren<Text>().color = TxtColor_Idel;
             }
 
-            mainButtonGroup[Num]._button[a].GetComponent<Image>().sprite = TextImage_Click;
-            mainButtonGroup[Num]._button[a].GetComponentInChildren<Text>().color = TxtColor_Click;
-            MovieGroup[Num].sizeDelta = new Vector2(550, 870 + w * 290);
-            UDValue[Num] = D_Info.J_Info[a].M_Class.Count;
-            SliderOffAllBool(Num, a); //關閉所有影片物件
-            moviePos[Num].Group_pos[a].gameObject.SetActive(true); //開啟指定的影片物件
-            if (movieVidoe[Num].MovieVidoe[a].MovieVidoe_Rect.Count >= 2)
+            mainButtonGroup[Num]._button[main].GetComponent<Image>().sprite = TextImage_Click;
+            mainButtonGroup[Num]._button[main].GetComponentInChildren<Text>().color = TxtColor_Click;
+            MovieGroup[Num].sizeDelta = new Vector2(550, 870 + lastVideo * 290);
+            UDValue[Num] = D_Info.J_Info[main].M_Class.Count;
+            SliderOffAllBool(Num, main); //關閉所有影片物件
+            moviePos[Num].Group_pos[main].gameObject.SetActive(true); //開啟指定的影片物件
+            if (movieVidoe[Num].MovieVidoe[main].MovieVidoe_Rect.Count >= 2)
             {
                 SR_Snap[Num].IsThree = true;
-                Video_Set(Num, a);
+                Video_Set(Num, main);
             }
             else
             {
                 MovieGroup[Num].anchoredPosition = new Vector2(0, 0);
                 SR_Snap[Num].IsThree = false;
             }
-            moviePos[Num].Group_pos[a].GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+            moviePos[Num].Group_pos[main].GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         }  
     }
 
@@ -462,7 +462,7 @@ public class GroupCtrl : MonoBehaviour {
         }
     }
 
-    public void OneModCheck(int Num,int a)
+    public void OneModCheck(int Num,int main)
     {
         maxValue = D_Info.J_Info[Num].M_Class.Count;
         for (int i = 0; i < MainButton_One.Count; i++)
@@ -471,8 +471,8 @@ public class GroupCtrl : MonoBehaviour {
             MainButton_One[i].GetComponentInChildren<Text>().color = TxtColor_Idel;
         }
 
-        MainButton_One[a].GetComponent<Image>().sprite = TextImage_Click;
-        MainButton_One[a].GetComponentInChildren<Text>().color = TxtColor_Click;
+        MainButton_One[main].GetComponent<Image>().sprite = TextImage_Click;
+        MainButton_One[main].GetComponentInChildren<Text>().color = TxtColor_Click;
         for (int i = 0; i < _MoviePos_One_Ctrl.Count; i++)
         {
             _MoviePos_One_Ctrl[i].MainButton_One.gameObject.SetActive(false);
